@@ -1,9 +1,50 @@
 using System;
+using System.IO;
+using Android.App;
+using Android.Content;
 using Android.Views;
 using Google.Android.Material.DatePicker;
+using Newtonsoft.Json;
 
 namespace MeltaRo
 {
+	public static class Tools
+	{
+		public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+
+		/// <summary>
+		/// One client for the whole app; the host may replace it before the app starts.
+		/// </summary>
+		public static System.Net.Http.HttpClient HttpClient { get; set; } = new System.Net.Http.HttpClient();
+
+		/// <summary>
+		/// The manifest's versionName.
+		/// </summary>
+		public static string AppVersion => Application.Context.PackageManager.GetPackageInfo(Application.Context.PackageName, 0).VersionName;
+
+		public static T DeserializeFromStream<T>(Stream stream)
+		{
+			using (var reader = new JsonTextReader(new StreamReader(stream)))
+			{
+				return new JsonSerializer().Deserialize<T>(reader);
+			}
+		}
+
+		/// <summary>
+		/// Opens this app's page in the store.
+		/// </summary>
+		public static void OpenReviewView()
+		{
+			var uri = Android.Net.Uri.Parse("market://details?id=" + Application.Context.PackageName);
+			Application.Context.StartActivity(new Intent(Intent.ActionView, uri).AddFlags(ActivityFlags.NewTask));
+		}
+
+		public static void LaunchBatteryOptimizationIntent(Activity activity)
+		{
+			activity.StartActivity(new Intent(Android.Provider.Settings.ActionIgnoreBatteryOptimizationSettings));
+		}
+	}
+
 	/// <summary>
 	/// Adapts a .NET Action to an Android click listener so a lambda can be passed where a
 	/// View.IOnClickListener is required.

@@ -12,7 +12,6 @@ using AndroidX.AppCompat.App;
 using Bumptech.Glide;
 using Google.Android.Material.Dialog;
 using Java.IO;
-using Javax.Net.Ssl;
 using Microsoft.AppCenter.Crashes;
 using Newtonsoft.Json;
 using MeltaRo;
@@ -225,7 +224,6 @@ namespace Unsplashed
 			if (request == Settings.LastRequest)
 			{
 				res = JsonConvert.DeserializeObject<List<UnsplashRootObject>>(Settings.LastResponse);
-				Settings.LastRequest = request;
             }
 
 			if (res == null || res.Count == 0)
@@ -251,6 +249,7 @@ namespace Unsplashed
 
 			// remember list so that Unsplash doesn't get requested too often if the oldest pic fails
 			Settings.LastResponse = JsonConvert.SerializeObject(res);
+			Settings.LastRequest = request;
 
             return imageToDownload;
 		}
