@@ -22,6 +22,9 @@ namespace Unsplashed.Tests
 			return ("\n" + output).Split("\n> ");
 		}
 
+		/// <summary>What the view with that id shows on a printed screen.</summary>
+		public static string View(string screen, string id) => screen.Split('\n').Single(l => l.StartsWith(id + " (")).Split("): ", 2)[1];
+
 		public string Preference(string key) => File.ReadAllLines(Path.Combine(Data, "preferences")).Single(l => l.Contains(" " + key + "=")).Split('=', 2)[1];
 
 		/// <summary>Sets a value in the preferences file by hand, between starts.</summary>

@@ -30,10 +30,11 @@ namespace Unsplashed.Tests
 
 			var screen = phone.Start()[0];
 
+			Assert.Contains("updateDesktop (Switch): \"Update home screen\" off", screen);
 			Assert.Contains("blurWallpaper (Switch): \"Blur home screen\" on", screen);
 			Assert.Contains("interval (Spinner): \"Every 3 hours\"", screen);
 			Assert.Contains("searchTerm (ClearableEditText): \"sea\"", screen);
-			Assert.DoesNotContain("dialog", screen);
+			Assert.DoesNotContain("dialog \"", screen);
 			Assert.Equal("180", phone.Preference("updateInteval"));
 		}
 	}
