@@ -55,14 +55,16 @@ namespace Android.Runtime
 			if (Thread.CurrentThread == Thread) action(); else Post(action);
 		}
 
-		/// <summary>Pumps until nothing is queued, no async handler runs and done() holds, for a quiet while.</summary>
+		/// <summary>Pumps until nothing is queued, no async handler or pool work runs and done() holds, for a quiet while.</summary>
 		internal void RunUntilIdle(Func<bool> done = null)
 		{
 			var quiet = Stopwatch.StartNew();
-			while (quiet.ElapsedMilliseconds < 150)
+			while (quiet.ElapsedMilliseconds < 100)
 			{
+				ThreadPool.GetAvailableThreads(out var available, out _);
+				ThreadPool.GetMaxThreads(out var max, out _);
 				if (queue.TryTake(out var action, 10)) action();
-				else if (operations == 0 && (done == null || done())) continue;
+				else if (operations == 0 && ThreadPool.PendingWorkItemCount == 0 && available == max && (done == null || done())) continue;
 				quiet.Restart();
 			}
 		}
