@@ -14,7 +14,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Xamarin.Essentials;
 
 namespace Android.App
 {
@@ -95,7 +94,7 @@ namespace Android.App
 
 namespace Android.App.Job
 {
-	public enum NetworkType { None, Any }
+	public enum NetworkType { Any = 1 }
 
 	public class JobInfo : Java.Lang.Object
 	{

@@ -8,7 +8,7 @@ using System.Threading;
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer, TransferLocalRef, TransferGlobalRef }
+	public enum JniHandleOwnership { DoNotTransfer }
 
 	[AttributeUsage(AttributeTargets.Class)]
 	public class RegisterAttribute : Attribute

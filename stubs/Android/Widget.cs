@@ -11,7 +11,7 @@ using Android.Util;
 
 namespace Android.Views
 {
-	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+	public enum ViewStates { Visible = 0, Gone = 8 }
 
 	public enum MotionEventActions { Down = 0, Up = 1 }
 

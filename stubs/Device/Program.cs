@@ -43,7 +43,7 @@ namespace Device
 				{
 					Run(line.Split(' ', 3));
 				}
-				catch (Exception e) when (e is IndexOutOfRangeException || e is InvalidOperationException || e is FormatException)
+				catch (Exception e) when (e is IndexOutOfRangeException || e is InvalidOperationException || e is InvalidCastException || e is FormatException)
 				{
 					Console.WriteLine("usage: tap ID | type ID TEXT | touch ID X Y | select ID N | dialog positive|negative|neutral | job | quit");
 				}
