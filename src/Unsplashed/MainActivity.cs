@@ -32,7 +32,6 @@ namespace Unsplashed
 			author = FindViewById<TextView>(Resource.Id.author);
 			title = FindViewById<TextView>(Resource.Id.title);
 			description = FindViewById<TextView>(Resource.Id.description);
-			updateDesktop = FindViewById<Switch>(Resource.Id.updateDesktop);
 
 			var current = Helper.GetCurrentFile();
 			if (current.UnsplashRootObject != null)
@@ -54,8 +53,7 @@ namespace Unsplashed
 				}
 			}));
 
-			SetUpdateDesktopSetting();
-			updateDesktop.CheckedChange += (s, e) => Settings.UpdateDesktop = e.IsChecked;
+			updateDesktop = BindSwitch(Resource.Id.updateDesktop, Settings.UpdateDesktop, value => Settings.UpdateDesktop = value);
 			BindSwitch(Resource.Id.updateLockscreen, Settings.UpdateLockscreen, value => Settings.UpdateLockscreen = value);
 			BindSwitch(Resource.Id.contentFilter, Settings.ContentFilter, value => Settings.ContentFilter = value);
 			BindSwitch(Resource.Id.blurWallpaper, Settings.BlurWallpaper, value => Settings.BlurWallpaper = value);
@@ -100,11 +98,12 @@ namespace Unsplashed
 			});
 		}
 
-		void BindSwitch(int id, bool value, Action<bool> store)
+		Switch BindSwitch(int id, bool value, Action<bool> store)
 		{
 			var view = FindViewById<Switch>(id);
 			view.Checked = value;
 			view.CheckedChange += (s, e) => store(e.IsChecked);
+			return view;
 		}
 
 		void OpenLink(string url)

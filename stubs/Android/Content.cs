@@ -46,7 +46,9 @@ namespace Android.Content.Res
 
 		public string GetString(int id) => Value(Name(id)).Value;
 
-		public string[] GetStringArray(int id) => Value(Name(id)).Elements("item").Select(i => Resolve(i.Value)).ToArray();
+		public string[] GetStringArray(int id) => Items(Name(id));
+
+		string[] Items(string name) => Value(name).Elements("item").Select(i => Resolve(i.Value)).ToArray();
 
 		public Drawable GetDrawable(int id, Theme theme) => new Drawable();
 
@@ -61,9 +63,9 @@ namespace Android.Content.Res
 					? app.GetTypes().Single(t => t.GetCustomAttributes(typeof(RegisterAttribute), false).Cast<RegisterAttribute>().Any(r => r.Name == tag))
 					: typeof(View).Assembly.GetType("Android.Widget." + tag);
 				var view = (View)Activator.CreateInstance(type, context);
-				view.Id = names.Single(n => n.Value == "id/" + e.Attribute(Android + "id").Value.Split('/')[1]).Key;
 				view.Name = e.Attribute(Android + "id").Value.Split('/')[1];
-				view.Inflated(Resolve(e.Attribute(Android + "text")?.Value), e.Attribute(Android + "entries") is XAttribute entries ? GetStringArray(names.Single(n => n.Value == entries.Value.Substring(1)).Key) : null);
+				view.Id = names.Single(n => n.Value == "id/" + view.Name).Key;
+				view.Inflated(Resolve(e.Attribute(Android + "text")?.Value), e.Attribute(Android + "entries") is XAttribute entries ? Items(entries.Value.Substring(1)) : null);
 				yield return view;
 			}
 		}
