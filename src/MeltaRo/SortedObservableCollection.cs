@@ -192,7 +192,7 @@ namespace MeltaRo
         /// order.
         /// </summary>
         [Obsolete(_ErrorMessage)]
-        protected new void SetItem(int index, T item)
+        protected override void SetItem(int index, T item)
         {
             throw new NotSupportedException(_ErrorMessage);
         }

@@ -135,7 +135,7 @@ namespace Unsplashed
 
 		private void InitIcon()
 		{
-			xD = Resources.GetDrawable(Resource.Drawable.abc_text_cursor_material, Context.Theme);
+			xD = Resources.GetDrawable(Resource.Drawable.abc_ic_clear_material, Context.Theme);
 			xD.SetBounds(0, 0, xD.IntrinsicWidth, xD.IntrinsicHeight);
 			int height = PaddingTop + xD.IntrinsicHeight + PaddingBottom;
 			if (SuggestedMinimumHeight < height)

@@ -215,7 +215,7 @@ namespace Unsplashed
             }
             else
             {
-				request += $"&query={Settings.SearchTerm}";
+				request += $"&query={System.Uri.EscapeDataString(Settings.SearchTerm)}";
             }
 
             List<UnsplashRootObject> res = null;

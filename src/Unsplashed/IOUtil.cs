@@ -129,7 +129,7 @@ namespace Unsplashed
 			{
 				try
 				{
-					var fd = Android.App.Application.Context.ContentResolver.OpenFileDescriptor(uri, "r");
+					using var fd = Android.App.Application.Context.ContentResolver.OpenFileDescriptor(uri, "r");
 					if (maxSize != -1 && fd.StatSize > maxSize)
 					{
 						throw new InsufficientMemoryException();

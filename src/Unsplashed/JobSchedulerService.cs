@@ -106,7 +106,7 @@ namespace Unsplashed
             }
             else if (Settings.UpdateDesktop)
             {
-                wlpManager.SetBitmap(bm);
+                wlpManager.SetBitmap(Transform(bm));
             }
 
             Helper.TriggerDownloadApi(pic.UnsplashRootObject);

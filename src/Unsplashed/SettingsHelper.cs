@@ -21,7 +21,11 @@ namespace Unsplashed
         public static T GetSetting<T>(string key, Dictionary<string, object> settingsCache)
         {
             // A cache hit returns without touching preferences.
-            if(!settingsCache.TryGetValue(key, out object result))
+            bool cached;
+            object result;
+            lock (prefs)
+                cached = settingsCache.TryGetValue(key, out result);
+            if(!cached)
             {
                 // A missing key gives the type default: false, 0, null for a string, an empty
                 // array, or tick 0 for DateTimeOffset and TimeSpan.

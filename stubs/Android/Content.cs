@@ -50,7 +50,7 @@ namespace Android.Content.Res
 
 		string[] Items(string name) => Value(name).Elements("item").Select(i => Resolve(i.Value)).ToArray();
 
-		public Drawable GetDrawable(int id, Theme theme) => new Drawable();
+		public Drawable GetDrawable(int id, Theme theme) => new Drawable { Name = Name(id).Split('/')[1] };
 
 		/// <summary>Makes the views of a layout that have an id; a tag with a dot names a class by its [Register] name.</summary>
 		internal IEnumerable<View> Inflate(Context context, int layoutId)

@@ -123,9 +123,10 @@ namespace Android.Text
 
 namespace Android.Graphics.Drawables
 {
-	/// <summary>The library's icons are 48x48 px.</summary>
+	/// <summary>The library's icons are 48x48 px; Name is the resource's.</summary>
 	public class Drawable : Java.Lang.Object
 	{
+		internal string Name;
 		public int IntrinsicWidth => 48;
 		public int IntrinsicHeight => 48;
 		public void SetBounds(int left, int top, int right, int bottom) { }

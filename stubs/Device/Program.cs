@@ -9,6 +9,7 @@ using System.Threading;
 using Android.App;
 using Android.App.Job;
 using Android.Content;
+using Android.Graphics.Drawables;
 using Android.Runtime;
 using Android.Views;
 using Android.Widget;
@@ -120,7 +121,7 @@ namespace Device
 				case Spinner spinner:
 					return $"\"{spinner.Entries[spinner.SelectedItemPosition]}\"";
 				case TextView text:
-					return $"\"{text.Text}\"{(text.GetCompoundDrawables()[2] != null ? " [clear icon at right]" : "")}{(text is EditText && text.IsFocused ? " (focused)" : "")}";
+					return $"\"{text.Text}\"{(text.GetCompoundDrawables()[2] is Drawable icon ? $" [{icon.Name} at right]" : "")}{(text is EditText && text.IsFocused ? " (focused)" : "")}";
 				default:
 					return string.Empty;
 			}

@@ -60,6 +60,7 @@ namespace Unsplashed.Tests
 			AssertSorted(list);
 			Assert.Throws<NotSupportedException>(() => list.Insert(0, new Item(1)));
 			Assert.Throws<NotSupportedException>(() => list.Move(0, 1));
+			Assert.Throws<NotSupportedException>(() => list[0] = new Item(1));
 		}
 
 		[Fact]
@@ -134,8 +135,8 @@ namespace Unsplashed.Tests
 			var screens = phone.Start("dialog negative", "type searchTerm sea", "touch searchTerm 500 60", "tap contentFilter", "type searchTerm sea", "touch searchTerm 970 60");
 
 			Assert.Equal("\"\"", Phone.View(screens[1], "searchTerm"));
-			Assert.Equal("\"sea\" [clear icon at right] (focused)", Phone.View(screens[2], "searchTerm"));
-			Assert.Equal("\"sea\" [clear icon at right] (focused)", Phone.View(screens[3], "searchTerm"));
+			Assert.Equal("\"sea\" [abc_ic_clear_material at right] (focused)", Phone.View(screens[2], "searchTerm"));
+			Assert.Equal("\"sea\" [abc_ic_clear_material at right] (focused)", Phone.View(screens[3], "searchTerm"));
 			Assert.Equal("\"sea\"", Phone.View(screens[4], "searchTerm"));
 			Assert.Equal("\"\" (focused)", Phone.View(screens[6], "searchTerm"));
 			Assert.Equal(string.Empty, phone.Preference("searchTerm"));

@@ -19,7 +19,7 @@ namespace Unsplashed
 		}
 		public partial class Drawable
 		{
-			public const int abc_text_cursor_material = 2131165184;
+			public const int abc_ic_clear_material = 2131165184;
 		}
 		public partial class Id
 		{
