@@ -10,15 +10,10 @@ namespace MeltaRo
     /// </summary>
     public static class GoogleBillingHelper
     {
-        /// <summary>
-        /// The app's keys, kept as they are given.
-        /// </summary>
-        static string[] keys;
         static BillingClient billingClient;
 
         public static void Init(string key1, string key2, string key3, EventHandler<IList<Purchase>> handler)
         {
-            keys = new[] { key1, key2, key3 };
             var listener = new BillingListener(handler);
             billingClient = BillingClient.NewBuilder(Application.Context).SetListener(listener).EnablePendingPurchases().Build();
             billingClient.StartConnection(listener);
