@@ -30,21 +30,21 @@ namespace Unsplashed
                 // A missing key gives the type default: false, 0, null for a string, an empty
                 // array, or tick 0 for DateTimeOffset and TimeSpan.
                 if (typeof(T) == typeof(bool))
-                    result = (T)(object)prefs.GetBoolean(key, default(bool));
+                    result = prefs.GetBoolean(key, default(bool));
                 else if (typeof(T) == typeof(int))
-                    result = (T)(object)prefs.GetInt(key, default(int));
+                    result = prefs.GetInt(key, default(int));
                 else if (typeof(T) == typeof(long))
-                    result = (T)(object)prefs.GetLong(key, default(long));
+                    result = prefs.GetLong(key, default(long));
                 else if (typeof(T) == typeof(DateTimeOffset))
-                    result = (T)(object)new DateTimeOffset(prefs.GetLong(key, default(DateTimeOffset).UtcTicks), TimeSpan.Zero);
+                    result = new DateTimeOffset(prefs.GetLong(key, default(DateTimeOffset).UtcTicks), TimeSpan.Zero);
                 else if (typeof(T) == typeof(TimeSpan))
-                    result = (T)(object)new TimeSpan(prefs.GetLong(key, default(TimeSpan).Ticks));
+                    result = new TimeSpan(prefs.GetLong(key, default(TimeSpan).Ticks));
                 else if (typeof(T) == typeof(double))
-                    result = (T)(object)Convert.ToDouble(prefs.GetFloat(key, default(float)));
+                    result = Convert.ToDouble(prefs.GetFloat(key, default(float)));
                 else if (typeof(T) == typeof(string[]))
-                    result = (T)(object)prefs.GetStringSet(key, new string[0]).ToArray();
+                    result = prefs.GetStringSet(key, new string[0]).ToArray();
                 else if (typeof(T) == typeof(string))
-                    result = (T)(object)prefs.GetString(key, default(string));
+                    result = prefs.GetString(key, default(string));
                 else
                     throw new Exception();
 
