@@ -93,7 +93,7 @@ namespace Unsplashed
 
             // Separate home and lock screen targets need API 24; older versions can only set the
             // single wallpaper, and only when home updates are on.
-            if ((int)Build.VERSION.SdkInt >= 24)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
             {
                 if (Settings.UpdateDesktop)
                 {

@@ -217,7 +217,7 @@ namespace Android.OS
 {
 	public class Bundle : Java.Lang.Object { }
 
-	public enum BuildVersionCodes { UpsideDownCake = 34 }
+	public enum BuildVersionCodes { N = 24, UpsideDownCake = 34 }
 
 	public static class Build
 	{
