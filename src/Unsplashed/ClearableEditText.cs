@@ -46,7 +46,7 @@ namespace Unsplashed
 	[global::Android.Runtime.Register("unsplashed.ClearableEditText")]
 	public class ClearableEditText : EditText, TextWatcherAdapter.ITextWatcherListener
 	{
-		Drawable xD;
+		Drawable clearIcon;
 
 		public ClearableEditText(Context context) : base(context)
 		{
@@ -103,9 +103,8 @@ namespace Unsplashed
 				var tappedY = (int)e.Event.GetY();
 				// The hit area runs from the icon's left edge to the right border of the view,
 				// across the full view height.
-				var x = Width - PaddingRight - xD.IntrinsicWidth;
-				var y = Width;
-				if (tappedX >= x && tappedX <= y
+				var x = Width - PaddingRight - clearIcon.IntrinsicWidth;
+				if (tappedX >= x && tappedX <= Width
 															&& tappedY >= 0 && tappedY <= (Bottom - Top))
 				{
 					// Every touch in the area is consumed so the field does not react, but the
@@ -135,9 +134,9 @@ namespace Unsplashed
 
 		private void InitIcon()
 		{
-			xD = Resources.GetDrawable(Resource.Drawable.abc_ic_clear_material, Context.Theme);
-			xD.SetBounds(0, 0, xD.IntrinsicWidth, xD.IntrinsicHeight);
-			int height = PaddingTop + xD.IntrinsicHeight + PaddingBottom;
+			clearIcon = Resources.GetDrawable(Resource.Drawable.abc_ic_clear_material, Context.Theme);
+			clearIcon.SetBounds(0, 0, clearIcon.IntrinsicWidth, clearIcon.IntrinsicHeight);
+			int height = PaddingTop + clearIcon.IntrinsicHeight + PaddingBottom;
 			if (SuggestedMinimumHeight < height)
 			{
 				SetMinimumHeight(height);
@@ -152,7 +151,7 @@ namespace Unsplashed
 			var wasVisible = (GetCompoundDrawables()[2] != null);
 			if (visible != wasVisible)
 			{
-				SetCompoundDrawables(drawables[0], drawables[1], visible ? xD : null, drawables[3]);
+				SetCompoundDrawables(drawables[0], drawables[1], visible ? clearIcon : null, drawables[3]);
 			}
 		}
     }
