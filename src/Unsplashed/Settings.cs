@@ -80,7 +80,7 @@ namespace Unsplashed
             // partway.
             SettingsVersion = CurrentSettingsVersion;
 
-            CheckSetting(LastStartupPromptIdKey, 4);
+            CheckSetting(LastStartupPromptIdKey, Helper.StartupPromptId);
             CheckSetting(StartupCountKey, 0);
             CheckSetting(RatingGivenKey, false);
             CheckSetting(NotificationsKey, false);
