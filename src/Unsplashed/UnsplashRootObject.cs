@@ -22,7 +22,7 @@ namespace Unsplashed
         public string download_location { get; set; }
     }
 
-    public class Links2
+    public class UserLinks
     {
         public string html { get; set; }
     }
@@ -30,7 +30,7 @@ namespace Unsplashed
     public class User
     {
         public string name { get; set; }
-        public Links2 links { get; set; }
+        public UserLinks links { get; set; }
     }
 
     public class UnsplashRootObject
