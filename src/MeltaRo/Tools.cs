@@ -10,7 +10,7 @@ namespace MeltaRo
 {
 	public static class Tools
 	{
-		public static readonly DateTime UnixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+		public static readonly DateTime UnixEpoch = DateTime.UnixEpoch;
 
 		/// <summary>
 		/// One client for the whole app; the host may replace it before the app starts.
