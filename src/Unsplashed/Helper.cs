@@ -121,8 +121,7 @@ namespace Unsplashed
                     var oldFiles = (await dir.ListAsync()).Where(x => x.ToLower().EndsWith(".jpg") && !x.StartsWith(".") && x != currentFilePath);
                     foreach (var f in oldFiles)
                     {
-                        var fd = new File(dir, f);
-						fd.Delete();
+                        new File(dir, f).Delete();
 					}
 
 					// download new image
